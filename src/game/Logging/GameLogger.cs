@@ -390,7 +390,7 @@ namespace GraphoGame.game.Logging {
 		/// <param name="timeStamp">Time stamp.</param>
 		public bool AddLevelEventParameter( GameLogEventType eventType, LogEventParameter eventParam, long timeStamp = -1 ) {
 			if ( levelLog != null )
-				levelLog.AddParameterToExistingEvent( eventType, eventParam, timeStamp );
+				return levelLog.AddParameterToExistingEvent( eventType, eventParam, timeStamp );
 
 
 			return false;

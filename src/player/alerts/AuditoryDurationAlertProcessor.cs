@@ -8,7 +8,6 @@ using UnityEngine;
 using System.Text;
 using System.Collections.Generic;
 
-using GraphoGame.localization;
 using GraphoGame.player.stats;
 using GraphoGame.adaptation.dimension;
 

@@ -5,7 +5,6 @@
 using UnityEngine;
 using System;
 using GraphoGame.adaptation;
-using GraphoGame.adaptation.gametype;
 using GraphoGame.player.stats;
 using Protog = GraphoGame.Protobuf.Logging;
 
