@@ -5,6 +5,7 @@
 using System;
 using System.IO;
 using System.Net.Http;
+using System.Threading.Tasks;
 using GraphoGame.game;
 using GraphoGame.game.Logging;
 using GraphoGame.player;
@@ -40,7 +41,7 @@ namespace GraphoGame.connection {
 						break;
 					}
 				}
-				catch ( HttpRequestException ) {
+				catch ( Exception e ) when ( e is HttpRequestException || e is TaskCanceledException ) {
 					status = GraphoStatusCode.ConnectionFailed;
 					break;
 				}

@@ -18,8 +18,10 @@ namespace UnityEngine {
 	}
 
 	public static class Time {
+		static readonly DateTime startTime = Process.GetCurrentProcess().StartTime;
+
 		public static float realtimeSinceStartup {
-			get { return ( float )( DateTime.Now - Process.GetCurrentProcess().StartTime ).TotalSeconds; }
+			get { return ( float )( DateTime.Now - startTime ).TotalSeconds; }
 		}
 	}
 
