@@ -36,6 +36,7 @@ public class LoggingTests {
 			"trial Word LowerCase practice kato* katto=kat-to", "select katto", "select kato",
 			"trial Letter UpperCase A* O", "wait 0.4", "wait 1", "quit" );
 		var log = LevelLog( 102 );
+		Assert.Equal( "Level", ( string )log["type"] );
 		Assert.Equal( "LevelStart Trial Trial LevelTimeOut LevelEnd", Types( log ) );
 		var trial = log["events"][1];
 		Assert.Equal( "contentType=Word itemCase=LowerCase practiceTrial=True", Parameters( trial ) );

@@ -7,7 +7,8 @@ using System.Collections.Generic;
 
 namespace GraphoGame.game.Logging {
 	public enum GameLogType {
-		Session
+		Session,
+		Level
 	}
 
 	public enum GameLogEventType {

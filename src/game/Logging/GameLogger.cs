@@ -124,7 +124,7 @@ namespace GraphoGame.game.Logging {
 		public void LevelStarted() {
 			// Current user and current player are dereferenced without checks, so this overload
 			// must only run with both present.
-			GameLog newLevelLog = GameLog.StartLog( GameLogType.Session, LaunchConfig.Instance.gameID, UserHandler.Instance.CurrentUser.UserID, PlayerHandler.CurrentPlayer.playerID, PlayerHandler.CurrentPlayer.ResearchCode );
+			GameLog newLevelLog = GameLog.StartLog( GameLogType.Level, LaunchConfig.Instance.gameID, UserHandler.Instance.CurrentUser.UserID, PlayerHandler.CurrentPlayer.playerID, PlayerHandler.CurrentPlayer.ResearchCode );
 			GameLevel level = GameHandler.Instance.CurrentLevel;
 			LevelStarted( newLevelLog, level, true );
 		}
