@@ -377,7 +377,7 @@ namespace GraphoGame.game.Logging {
 		/// <param name="parameters">Parameters.</param>
 		public void LogLevelEvent( GameLogEventType eventType, List<LogEventParameter> parameters ) {
 			if ( levelLog != null )
-				levelLog.LogEvent( eventType, (IList<LogEventParameter>)parameters );
+				levelLog.LogEvent( eventType, parameters );
 		}
 
 

@@ -38,7 +38,7 @@ namespace GraphoGame.player.alerts {
 				var severityRange01 = Mathf.InverseLerp(0.06f, 1f, data.wrongPercentage);
 				severityRange01 = severityColorCurve.Evaluate(severityRange01);
 
-				GameObject newobj = UnityEngine.GameObject.Instantiate(template) as UnityEngine.GameObject;
+				GameObject newobj = GameObject.Instantiate(template);
 				var pair = newobj.GetComponent<LetterMistakePair>();
 				
 				pair.ballImage.color = Color.Lerp(severityColorLow, severityColorHigh, severityRange01);
@@ -52,7 +52,7 @@ namespace GraphoGame.player.alerts {
 			}
 
 			// remove the template
-			UnityEngine.GameObject.Destroy(template);
+			GameObject.Destroy(template);
 			
 		}
 
