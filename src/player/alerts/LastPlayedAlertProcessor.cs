@@ -26,16 +26,16 @@ namespace GraphoGame.player.alerts {
 			if ( player.progressOverview.lastPlayedTimeStamp.Year <= 2000 )
 				return; // if not set, don't generate an alert
 
-			var _lastPlayed = DateTime.UtcNow - player.progressOverview.lastPlayedTimeStamp.ToUniversalTime();
+			var timeSinceLastPlayed = DateTime.UtcNow - player.progressOverview.lastPlayedTimeStamp.ToUniversalTime();
 
 			// For example, 10.6 days gives the text "11" and a low alert, and over 14 days gives a
 			// medium alert; exactly 7 days raises none.
-			if ( _lastPlayed.TotalDays > 7 ) // no alerts unless hasn't player for over 7 days
+			if ( timeSinceLastPlayed.TotalDays > 7 ) // no alerts unless hasn't player for over 7 days
             {
                 DetailedAlert alert = new DetailedAlert();
-                alert.AdditionalInfo = ((int)Math.Round(_lastPlayed.TotalDays)).ToString();
+                alert.AdditionalInfo = ((int)Math.Round(timeSinceLastPlayed.TotalDays)).ToString();
 			    alert.AlertLevel = PlayerAlertLevel.LowAlert;
-			    if(_lastPlayed.TotalDays > 14)
+			    if(timeSinceLastPlayed.TotalDays > 14)
 				    alert.AlertLevel = PlayerAlertLevel.MediumAlert;
 			    player.Alerts.SetAlert( alertName, alert );
             }
