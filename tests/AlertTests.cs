@@ -1,5 +1,5 @@
 /*
- * The alert jobs: the double-letter and last-played alerts raised when a player with saved mini
+ * Tests of the double-letter and last-played alerts raised when a player with saved mini
  * logs is selected, and the letter-mistakes view laid out as its prefab would be.
  */
 using System;

@@ -1,5 +1,5 @@
 /*
- * The logging jobs: the session log, the level log, the logging calls of other game code, the mini
+ * Tests of the session log, the level log, the logging calls of other game code, the mini
  * log and the upload, played through Game, GameHandler and BaseTrialGame as the example joins them.
  */
 using System;
